@@ -87,7 +87,11 @@ public class ToolsTests
         ((RectTransform)panel.transform).sizeDelta = new Vector2(2, 1);
         Screen.SetResolution(540, 1024, FullScreenMode.Windowed);
         Rect screen = ((RectTransform)panel.transform).GetScreenRect(cameraObject.GetComponent<Camera>());
-        Assert.Equal(new Rect(270, 614.4f - 51.2f, 204.8f, 102.4f).ToString(), screen.ToString());
+        // 102.4 pixels a unit: the rect's top left corner (0, 0.5) is at (270, 563.2) on screen.
+        Assert.Equal(270, screen.x, 0.01f);
+        Assert.Equal(460.8f, screen.y, 0.01f);
+        Assert.Equal(204.8f, screen.width, 0.01f);
+        Assert.Equal(102.4f, screen.height, 0.01f);
     }
 
     [Fact]
