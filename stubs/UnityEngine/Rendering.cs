@@ -23,8 +23,11 @@ namespace UnityEngine
         public Ray ScreenPointToRay(Vector3 pos) => new Ray(transform.position +
             new Vector3((pos.x - Screen.width / 2f) / PixelsPerUnit, (pos.y - Screen.height / 2f) / PixelsPerUnit, 0), Vector3.forward);
 
-        // No renderer here: the target is cleared to the background colour.
-        public void Render() => Array.Fill(targetTexture.pixels, backgroundColor);
+        // No renderer here: the target texture, if any, is cleared to the background colour.
+        public void Render()
+        {
+            if (targetTexture != null) Array.Fill(targetTexture.pixels, backgroundColor);
+        }
     }
 
     public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5, ETC2_RGBA8 = 47 }
