@@ -20,11 +20,11 @@ public class SolvaDorTests
         return cat;
     }
 
-    static void SetPartner(CatModel a, CatModel b) =>
-        typeof(CatModel).GetField("partenaire", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(a, b);
+    static readonly FieldInfo Partenaire = typeof(CatModel).GetField("partenaire", BindingFlags.Instance | BindingFlags.NonPublic);
 
-    static CatModel Partner(CatModel a) =>
-        (CatModel)typeof(CatModel).GetField("partenaire", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(a);
+    static void SetPartner(CatModel a, CatModel b) => Partenaire.SetValue(a, b);
+
+    static CatModel Partner(CatModel a) => (CatModel)Partenaire.GetValue(a);
 
     [Fact]
     public void TheInterfaceAssetGivesItsArtAndRefusesOutOfRange()

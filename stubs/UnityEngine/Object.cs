@@ -128,7 +128,7 @@ namespace UnityEngine
         internal static IEnumerable<T> ActiveComponents<T>() =>
             all.Where(g => g.activeInHierarchy).SelectMany(g => g.components.OfType<T>()).ToArray();
 
-        internal GameObject CloneTree(Dictionary<Object, Object> map, Transform parent)
+        internal void CloneTree(Dictionary<Object, Object> map, Transform parent)
         {
             var copy = new GameObject(name, transform.GetType()) { tag = tag, layer = layer, activeSelf = activeSelf };
             map[this] = copy;
@@ -137,7 +137,6 @@ namespace UnityEngine
             foreach (var c in components)
                 if (!(c is Transform)) map[c] = copy.AddComponent(c.GetType());
             foreach (Transform child in transform) child.gameObject.CloneTree(map, copy.transform);
-            return copy;
         }
 
         internal override void Kill()
