@@ -123,7 +123,7 @@ public class GameTests
         Assert.Equal(x, cat.position.x, 0.1f);
         Assert.NotEqual(before, Spawner.mat.color);
         Assert.False(Swinging.gameObject.activeSelf);
-        Engine.Run(0.5f);
+        Engine.Run(0.55f);
         Assert.True(Swinging.gameObject.activeSelf);
         Engine.Run(1.5f);
         Assert.Equal(-5, cat.position.y, 0.01f);

@@ -142,6 +142,9 @@ public class SolvaDorTests
         Engine.Run(10.1f);
         Assert.NotNull(model.transform.Find("Tomb"));
         Assert.False(model.model.gameObject.activeSelf);
+        int children = model.transform.childCount;
+        Engine.Run(10.1f);
+        Assert.Equal(children, model.transform.childCount);
 
         model.Destroy();
         Engine.Frame();

@@ -270,7 +270,7 @@ public class CatModel : MonoBehaviour
 
     public void BecameTomb()
     {
-        SetState(CAT_STATE.DEAD, 10);
+        SetState(CAT_STATE.DEAD, float.MaxValue);
 
         tombModel = Instantiate(tombPrefab, transform.position, transform.rotation, transform);
         tombModel.transform.localPosition = new Vector3(0, 1.6f, 0);
