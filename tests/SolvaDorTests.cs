@@ -202,7 +202,7 @@ public class SolvaDorTests
         model.Select(true);
         Assert.True(model.Selected());
         Assert.True(model.menuBar.gameObject.activeSelf);
-        Assert.Same(model, model.menuBar.rabbitModel);
+        Assert.Same(model, model.menuBar.catModel);
         Assert.True(model.menuBar.transform.GetChild(0).gameObject.activeSelf);
         Assert.False(model.menuBar.transform.GetChild(1).gameObject.activeSelf);
         model.Select(false);

@@ -32,7 +32,7 @@ public static class Program
             + $"tails shown {model.Tails[0].activeSelf} {model.Tails[1].activeSelf} {model.Tails[2].activeSelf}, male parts {model.Testiboules.activeSelf}");
 
         model.Select(true);
-        Print($"selected {model.Selected()}, menu bar for this cat {model.menuBar.rabbitModel == model}, first page shown {model.menuBar.transform.GetChild(0).gameObject.activeSelf}");
+        Print($"selected {model.Selected()}, menu bar for this cat {model.menuBar.catModel == model}, first page shown {model.menuBar.transform.GetChild(0).gameObject.activeSelf}");
 
         model.SetState(CAT_STATE.POSE, 2);
         PrintState(model);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class MenuBar : MonoBehaviour
 {
-    public CatModel rabbitModel;
+    public CatModel catModel;
 
     public void Back()
     {

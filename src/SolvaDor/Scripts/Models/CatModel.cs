@@ -47,9 +47,9 @@ public class CatModel : MonoBehaviour
     public CAT_STATE State;
     private CAT_STATE previousState = CAT_STATE.INVALID;
 
-    public void Init(Cat rabbit)
+    public void Init(Cat cat)
     {
-        Cat = rabbit;
+        Cat = cat;
 
         if (!animator && model)
             animator = model.GetComponent<Animator>();
@@ -440,7 +440,7 @@ public class CatModel : MonoBehaviour
         menuBar.gameObject.SetActive(select);
         if (select)
         {
-            menuBar.rabbitModel = this;
+            menuBar.catModel = this;
             menuBar.Back();
         }
     }
