@@ -59,7 +59,6 @@ public abstract class Item
     }
     public string PriceStr()
     {
-        int price = Price();
         return "0";
     }
 

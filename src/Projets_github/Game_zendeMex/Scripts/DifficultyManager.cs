@@ -138,8 +138,7 @@ public class DifficultyManager : MonoBehaviour
 
 private void mouseEvent()
 {
-    GameObject MousePrefabInstantiate =
-        Instantiate(MousePrefab, new Vector3(0, 0, 0), new Quaternion(0, 180f, 0, 0), camTransform);
+    Instantiate(MousePrefab, new Vector3(0, 0, 0), new Quaternion(0, 180f, 0, 0), camTransform);
 
     audioSource.Play();
     MouseEvent = false;
@@ -176,7 +175,6 @@ public void CatWalk()
     {
         catCanva.transform.GetChild(0).gameObject.SetActive(false);
         catCanva.transform.GetChild(1).gameObject.SetActive(true);
-        GameObject catEyes = catChild.Find("Yeux").gameObject;
     }
 
     Animator animator = catChild.GetChild(0).GetComponent<Animator>();

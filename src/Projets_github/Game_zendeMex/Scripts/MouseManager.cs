@@ -23,7 +23,6 @@ public class MouseManager : MonoBehaviour
         GetComponent<Animator>().Play("MouseArrive");
 
         mouseCoroutine = StartCoroutine(TimeToClickOnTheMouse());
-        int childCount = CatToMove.transform.childCount;
     }
 
     // Update is called once per frame
@@ -31,13 +30,10 @@ public class MouseManager : MonoBehaviour
     {
         if (catChasing == true)
         {
-            int i = 0;
-
             foreach (Transform catChild in CatToMove.transform)
             {
                 catChild.transform.Rotate(new Vector3(0, UnityEngine.Random.Range(-45f, 45f) * Time.deltaTime * 5, 0));
                 catChild.transform.Translate(Vector3.forward * Time.deltaTime * 10);
-                i++;
             }
         }
 

@@ -26,8 +26,8 @@ public class MyScreenController : MonoBehaviour, IPointerClickHandler
 
             var linkId = linkInfo.GetLinkID();
 
-            var url = (linkId == "ID_0" ? $"{PrinetorEMail}" :
-                       (linkId == "ID_1" ? $"{myEmail}" :
+            var url = (linkId == "ID_0" ? PrinetorEMail :
+                       (linkId == "ID_1" ? myEmail :
                                                   ""));
 
             Debug.Log($"URL clicked: linkInfo[{linkIndex}].id={linkId}" +

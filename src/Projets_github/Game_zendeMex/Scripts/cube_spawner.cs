@@ -100,9 +100,9 @@ public class cube_spawner : MonoBehaviour
         float t = 0f;
         float duration = 0.3f;
 
-        float target = (float)nbCatUsed / (float)difficultyManager.scoreToWin;
+        float target = (float)nbCatUsed / difficultyManager.scoreToWin;
 
-        winBar.fillAmount = (float)nbCatUsed / (float)difficultyManager.scoreToWin;
+        winBar.fillAmount = (float)nbCatUsed / difficultyManager.scoreToWin;
 
 
         while (t < 1f)

@@ -530,9 +530,6 @@ public class CatModel : MonoBehaviour
             case CAT_STATE.WALKING:
                 if (!inField)
                     return;
-                Vector3 diff = destination - transform.localPosition;
-                diff.y = 0;
-
                 break;
             case CAT_STATE.SEDUCE:
 
@@ -599,8 +596,6 @@ public class CatModel : MonoBehaviour
     {
         // Get all active SkinnedMeshRenderers including children
         SkinnedMeshRenderer[] skinnedRenderers = GetComponentsInChildren<SkinnedMeshRenderer>();
-
-        Mesh[] bakedMeshes = new Mesh[skinnedRenderers.Length];
 
         // Loop through all SkinnedMeshRenderers and bake their meshes in the current pose
         for (int i = 0; i < skinnedRenderers.Length; i++)
